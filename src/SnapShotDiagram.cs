@@ -433,12 +433,12 @@ namespace BRITEZA.RENRILIN.AddIns
                         }
                         else
                         {
-                            data = ss.Offers[i].IsEmpty ? "-" : string.Format("{0:F1}万", ss.Offers[i].Size / 10000);
+                            data = ss.Offers[i].IsEmpty ? "-" : string.Format("{0:F1}万", ss.Offers[i].Size / 10000f);
                         }
                     }
                     else
                     {
-                        data = ss.Offers[i].IsEmpty ? "-" : string.Format("{0:F1}亿", ss.Offers[i].Size / 100000000);
+                        data = ss.Offers[i].IsEmpty ? "-" : string.Format("{0:F1}亿", ss.Offers[i].Size / 100000000f);
                     }
                     style.DrawString(data, style.VolumeColor, rc2, StringAlignment.Far, style.DefaultNumberFont, g);
 
@@ -550,12 +550,12 @@ namespace BRITEZA.RENRILIN.AddIns
                     }
                     else
                     {
-                        data = ss.Bids[i].IsEmpty ? "-" : string.Format("{0:F1}万", ss.Bids[i].Size / 10000);
+                        data = ss.Bids[i].IsEmpty ? "-" : string.Format("{0:F1}万", ss.Bids[i].Size / 10000f);
                     }
                 }
                 else
                 {
-                    data = ss.Bids[i].IsEmpty ? "-" : string.Format("{0:F1}亿", ss.Bids[i].Size / 100000000);
+                    data = ss.Bids[i].IsEmpty ? "-" : string.Format("{0:F1}亿", ss.Bids[i].Size / 100000000f);
                 }
                 style.DrawString(data, style.VolumeColor, rc2, StringAlignment.Far, style.DefaultNumberFont, g);
 
@@ -865,12 +865,12 @@ namespace BRITEZA.RENRILIN.AddIns
                         }
                         else
                         {
-                            strData = ss.Offers[i].IsEmpty ? "-" : string.Format("{0:F1}万", ss.Offers[i].Size / 10000);
+                            strData = ss.Offers[i].IsEmpty ? "-" : string.Format("{0:F1}万", ss.Offers[i].Size / 10000f);
                         }
                     }
                     else
                     {
-                        strData = ss.Offers[i].IsEmpty ? "-" : string.Format("{0:F1}亿", ss.Offers[i].Size / 100000000);
+                        strData = ss.Offers[i].IsEmpty ? "-" : string.Format("{0:F1}亿", ss.Offers[i].Size / 100000000f);
                     }
                     style.DrawString(strData, style.VolumeColor, rc2, StringAlignment.Far, style.DefaultNumberFont, g);
                 }
@@ -909,12 +909,12 @@ namespace BRITEZA.RENRILIN.AddIns
                         }
                         else
                         {
-                            strData = ss.Bids[i].IsEmpty ? "-" : string.Format("{0:F1}万", ss.Bids[i].Size / 10000);
+                            strData = ss.Bids[i].IsEmpty ? "-" : string.Format("{0:F1}万", ss.Bids[i].Size / 10000f);
                         }
                     }
                     else
                     {
-                        strData = ss.Bids[i].IsEmpty ? "-" : string.Format("{0:F1}亿", ss.Bids[i].Size / 100000000);
+                        strData = ss.Bids[i].IsEmpty ? "-" : string.Format("{0:F1}亿", ss.Bids[i].Size / 100000000f);
                     }
                     style.DrawString(strData, style.VolumeColor, rc2, StringAlignment.Far, style.DefaultNumberFont, g);
                 }
