@@ -1,0 +1,108 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using BRITEZA.RENRILIN.Client.Common;
+using BRITEZA.RENRILIN.Services;
+using Example;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>A Style that keeps each string it draws, with its colour.</summary>
+class RecordingStyle : Style
+{
+    public readonly List<KeyValuePair<string, Color>> Drawn = new List<KeyValuePair<string, Color>>();
+
+    public override void DrawString(string text, Color color, RectangleF rect, StringAlignment alignment, Font font, Graphics g)
+    {
+        Drawn.Add(new KeyValuePair<string, Color>(text, color));
+        base.DrawString(text, color, rect, alignment, font, g);
+    }
+}
+
+/// <summary>
+/// The example's form on a quotes file of the test's own, shown, with what it paints recorded. The
+/// market is closed in Quotes, so that no poll redraws the board behind a test's back.
+/// </summary>
+class Board : IDisposable
+{
+    public const string Quotes = @"
+XSHG - MarketInfo Closed=true StockUpCount=612 StockDownCount=301 StockEqualCount=87
+XSHG 600000 StockInfo Symbol=Bank PrevClosePx=10
+XSHG 600000 QuoteInfo Star=2
+XSHG 600000 SnapShot TradeTime=101530 LastPx=10.12 TotalBidQty=3000 TotalOfferQty=1000 WeightedAvgOfferPrice=10.14 Offers=10.13x120,10.14x340 Bids=10.12x150,10.11x250
+XSHG 600000 Grade 31 2 1 0 0 0
+XSHG 000001 StockInfo Symbol=Index InstrumentType=INDEX IsIndex=true IsTopIndex=true PrevClosePx=3050
+XSHG 000001 IndexData CloseIndex=3080.5 HighIndex=3085.2 LowIndex=3041.7
+CFFEX IF2612 StockInfo Symbol=Future PrevClosePx=3900
+CFFEX IF2612 FutureSnapShot LastPrice=3912.4 TotalVolume=3000 TotalValue=3519000000 Offers=3912.6x5,3912.8x7 Bids=3912.2x9
+";
+    public readonly string Path = System.IO.Path.GetTempFileName();
+    public readonly RecordingStyle Style = new RecordingStyle();
+    public readonly SignIn SignIn;
+    public readonly BoardForm Form;
+
+    /// <summary>Opens the board on Quotes followed by the extra lines; a later record of a code replaces an earlier one.</summary>
+    public Board(string extra = "", int? dataLevel = null)
+    {
+        Write(extra);
+        SignIn = new SignIn(Path);
+        if (dataLevel.HasValue)
+            SignIn.Identity.Right.DataLevel = dataLevel.Value;
+        Form = new BoardForm(new QuoteFeed(Path), SignIn, Style);
+        Form.Show();
+    }
+
+    public void Write(string extra)
+    {
+        File.WriteAllText(Path, Quotes + extra);
+    }
+
+    public IEnumerable<string> Texts
+    {
+        get { return Style.Drawn.Select(d => d.Key); }
+    }
+
+    /// <summary>Pumps the form's messages until the condition holds, for five seconds at the most.</summary>
+    public bool WaitFor(Func<bool> condition, int milliseconds = 5000)
+    {
+        Stopwatch watch = Stopwatch.StartNew();
+        while (!condition() && watch.ElapsedMilliseconds < milliseconds)
+        {
+            Application.DoEvents();
+            System.Threading.Thread.Sleep(10);
+        }
+        return condition();
+    }
+
+    public bool Shows(string text)
+    {
+        return WaitFor(() => Texts.Contains(text));
+    }
+
+    /// <summary>What was drawn step strings after the last drawing of label: the value of its row.</summary>
+    public string ValueOf(string label, int step = 1)
+    {
+        List<string> texts = Texts.ToList();
+        int index = texts.LastIndexOf(label);
+        return index < 0 || index + step >= texts.Count ? null : texts[index + step];
+    }
+
+    /// <summary>Clears what was recorded, then does what a user would, through the control's own handler.</summary>
+    public void Raise(Control control, string handler, EventArgs e)
+    {
+        Style.Drawn.Clear();
+        typeof(Control).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { e });
+    }
+
+    public void Dispose()
+    {
+        Form.Dispose();
+        File.Delete(Path);
+    }
+}
