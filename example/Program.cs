@@ -32,7 +32,7 @@ namespace Example
             {
                 string[] words = codeBox.Text.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
                 ExchangeType exchange;
-                if (e.KeyCode == Keys.Enter && words.Length == 2 && Enum.TryParse(words[0], out exchange))
+                if (e.KeyCode == Keys.Enter && words.Length == 2 && Enum.TryParse(words[0], out exchange) && Enum.IsDefined(typeof(ExchangeType), exchange))
                     View.SetStock(this, new DataEventArgs<StockCode>(new StockCode(exchange, words[1])));
             };
             KeyPreview = true;

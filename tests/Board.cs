@@ -93,10 +93,17 @@ CFFEX IF2612 FutureSnapShot LastPrice=3912.4 TotalVolume=3000 TotalValue=3519000
         return index < 0 || index + step >= texts.Count ? null : texts[index + step];
     }
 
-    /// <summary>Clears what was recorded, then does what a user would, through the control's own handler.</summary>
+    /// <summary>Lets the paints already asked for finish, then forgets what they drew.</summary>
+    public void Settle()
+    {
+        WaitFor(() => false, 300);
+        Style.Drawn.Clear();
+    }
+
+    /// <summary>Settles, then does what a user would, through the control's own handler.</summary>
     public void Raise(Control control, string handler, EventArgs e)
     {
-        Style.Drawn.Clear();
+        Settle();
         typeof(Control).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { e });
     }
 

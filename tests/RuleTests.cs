@@ -72,7 +72,7 @@ public class RuleTests
         using (Board board = new Board())
         {
             Assert.True(board.Shows("Bank 600000 "));
-            board.Style.Drawn.Clear();
+            board.Settle();
             board.Form.View.OnSnapShotResponsed(null, new ResponseEventArgs<StockCode>(new StockCode(ExchangeType.XSHG, "000001")));
             board.WaitFor(() => false, 300);
             Assert.Empty(board.Texts);
