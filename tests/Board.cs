@@ -7,6 +7,8 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using BRITEZA.RENRILIN.Client.Common;
+using BRITEZA.RENRILIN.Entity;
+using BRITEZA.RENRILIN.MVC.EventBroker;
 using BRITEZA.RENRILIN.Services;
 using Example;
 using Xunit;
@@ -44,23 +46,28 @@ CFFEX IF2612 FutureSnapShot LastPrice=3912.4 TotalVolume=3000 TotalValue=3519000
 ";
     public readonly string Path = System.IO.Path.GetTempFileName();
     public readonly RecordingStyle Style = new RecordingStyle();
-    public readonly SignIn SignIn;
     public readonly BoardForm Form;
 
     /// <summary>Opens the board on Quotes followed by the extra lines; a later record of a code replaces an earlier one.</summary>
     public Board(string extra = "", int? dataLevel = null)
     {
         Write(extra);
-        SignIn = new SignIn(Path);
+        SignIn signIn = new SignIn(Path);
         if (dataLevel.HasValue)
-            SignIn.Identity.Right.DataLevel = dataLevel.Value;
-        Form = new BoardForm(new QuoteFeed(Path), SignIn, Style);
+            signIn.Identity.Right.DataLevel = dataLevel.Value;
+        Form = new BoardForm(new QuoteFeed(Path), signIn, Style);
         Form.Show();
     }
 
     public void Write(string extra)
     {
         File.WriteAllText(Path, Quotes + extra);
+    }
+
+    /// <summary>Sends the view 设置证券代码, as the client's linkage does.</summary>
+    public void SetStock(ExchangeType exchange, string id)
+    {
+        Form.View.SetStock(Form, new DataEventArgs<StockCode>(new StockCode(exchange, id)));
     }
 
     public IEnumerable<string> Texts

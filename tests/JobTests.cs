@@ -3,18 +3,12 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using BRITEZA.RENRILIN.Entity;
-using BRITEZA.RENRILIN.MVC.EventBroker;
 using BRITEZA.RENRILIN.Remoting;
 using Xunit;
 
 /// <summary>One test a job of the board, through the example's form.</summary>
 public class JobTests
 {
-    static void SetStock(Board board, ExchangeType exchange, string id)
-    {
-        board.Form.View.SetStock(board.Form, new DataEventArgs<StockCode>(new StockCode(exchange, id)));
-    }
-
     [Fact]
     public void LoadingTheBoardDrawsTheDefaultStock()
     {
@@ -44,7 +38,7 @@ public class JobTests
     {
         using (Board board = new Board())
         {
-            SetStock(board, ExchangeType.XSHG, "000001");
+            board.SetStock(ExchangeType.XSHG, "000001");
             Assert.True(board.WaitFor(() => board.ValueOf("最新指数") == "3080.500"));
             Assert.Equal("1.00%", board.ValueOf("涨跌幅度"));
             Assert.Equal("612", board.ValueOf("上涨家数"));
@@ -56,7 +50,7 @@ public class JobTests
     {
         using (Board board = new Board())
         {
-            SetStock(board, ExchangeType.CFFEX, "IF2612");
+            board.SetStock(ExchangeType.CFFEX, "IF2612");
             Assert.True(board.WaitFor(() => board.ValueOf("均价") == "3910.00"));
             Assert.Equal("3912.60", board.ValueOf("卖一"));
             Assert.Equal("-", board.ValueOf("卖二"));
@@ -89,7 +83,7 @@ public class JobTests
             board.Raise(board.Form.View, "OnKeyDown", new KeyEventArgs(Keys.PageUp));
             Assert.Equal(new StockCode(ExchangeType.XSHG, "000001"), board.Form.View.StockCode);
 
-            SetStock(board, ExchangeType.XSHG, "600000");
+            board.SetStock(ExchangeType.XSHG, "600000");
             Assert.Equal(new StockCode(ExchangeType.XSHG, "600000"), board.Form.View.StockCode);
             Assert.Equal(3, announced);
             Assert.Equal("XSHG 000001", board.Form.Text);

@@ -1,7 +1,6 @@
 using System.Windows.Forms;
 using BRITEZA.RENRILIN.Entity;
 using BRITEZA.RENRILIN.Entity.Interface;
-using BRITEZA.RENRILIN.MVC.EventBroker;
 using Xunit;
 
 /// <summary>The rules that the board's jobs rest on.</summary>
@@ -31,7 +30,7 @@ public class RuleTests
             Assert.True(board.WaitFor(() => board.ValueOf("委比") == "-"));
             Assert.Equal("-", board.ValueOf("现价"));
             Assert.Equal("-", board.ValueOf("市盈率"));
-            board.Form.View.SetStock(board, new DataEventArgs<StockCode>(new StockCode(ExchangeType.XSHG, "000001")));
+            board.SetStock(ExchangeType.XSHG, "000001");
             Assert.True(board.WaitFor(() => board.ValueOf("今日开盘") == "-"));
         }
     }
@@ -41,10 +40,10 @@ public class RuleTests
     {
         using (Board board = new Board("XSHG 000001 StockInfo InstrumentType=INDEX IsIndex=true PrevClosePx=0\nCFFEX IF2612 StockInfo PrevClosePx=0"))
         {
-            board.Form.View.SetStock(board, new DataEventArgs<StockCode>(new StockCode(ExchangeType.XSHG, "000001")));
+            board.SetStock(ExchangeType.XSHG, "000001");
             Assert.True(board.WaitFor(() => board.ValueOf("涨跌幅度") == "0.00%"));
             Assert.Equal("0.00%", board.ValueOf("指数振幅"));
-            board.Form.View.SetStock(board, new DataEventArgs<StockCode>(new StockCode(ExchangeType.CFFEX, "IF2612")));
+            board.SetStock(ExchangeType.CFFEX, "IF2612");
             Assert.True(board.WaitFor(() => board.ValueOf("幅度") == "-"));
         }
     }
@@ -77,7 +76,7 @@ public class RuleTests
             board.WaitFor(() => false, 300);
             Assert.Empty(board.Texts);
 
-            board.Form.View.SetStock(board, new DataEventArgs<StockCode>(new StockCode(ExchangeType.XSHG, "999999")));
+            board.SetStock(ExchangeType.XSHG, "999999");
             board.Form.View.OnSnapShotResponsed(null, new ResponseEventArgs<StockCode>(new StockCode(ExchangeType.XSHG, "999999")));
             board.WaitFor(() => false, 300);
             Assert.Empty(board.Texts);
