@@ -24,11 +24,13 @@ namespace BRITEZA.RENRILIN.AddIns
         private IStockQuote stockQuote;
         private Style style;
         private SnapShotDiagram diagram = new SnapShotDiagram();
+        private EventHandler insertHandler;
 
         public SnapShotView()
         {
             InitializeComponent();
-            UserDefineFactory.Insert += delegate(object sender, EventArgs e) { Draw(); };
+            insertHandler = delegate(object sender, EventArgs e) { Draw(); };
+            UserDefineFactory.Insert += insertHandler;
         }
 
         #region 依赖倒置
@@ -405,6 +407,8 @@ namespace BRITEZA.RENRILIN.AddIns
 
         protected override void Dispose(bool disposing)
         {
+            if (disposing)
+                UserDefineFactory.Insert -= insertHandler;
             if (disposing && (components != null))
             {
                 // The timer belongs to components, so it is disposed here.

@@ -1,6 +1,8 @@
+using System;
 using System.Drawing;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 using BRITEZA.RENRILIN.Entity;
 using BRITEZA.RENRILIN.Remoting;
@@ -109,12 +111,24 @@ public class JobTests
     [Fact]
     public void AddingTheCodeToTheWatchlistRedrawsItsSymbolInOtherColor()
     {
+        WeakReference closedView = AddToTheWatchlistAndClose();
+        GC.Collect();
+        GC.WaitForPendingFinalizers();
+        GC.Collect();
+        Assert.False(closedView.IsAlive);
+    }
+
+    /// <summary>Not inlined, so that nothing on the test's stack holds the closed board.</summary>
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    static WeakReference AddToTheWatchlistAndClose()
+    {
         using (Board board = new Board())
         {
             Assert.True(board.Shows("Bank 600000 "));
             Assert.Equal(board.Style.VolumeColor, board.Style.Drawn.First(d => d.Key == "Bank 600000 ").Value);
             board.Raise(board.Form, "OnKeyDown", new KeyEventArgs(Keys.Insert));
             Assert.True(board.WaitFor(() => board.Style.Drawn.Any(d => d.Key == "Bank 600000 " && d.Value == board.Style.OtherColor)));
+            return new WeakReference(board.Form.View);
         }
     }
 }
