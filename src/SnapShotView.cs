@@ -259,7 +259,7 @@ namespace BRITEZA.RENRILIN.AddIns
                 else
                 {
                     p1 = new Point(this.ParentForm.Bounds.X, this.ParentForm.Bounds.Y);
-                    p2 = this.ParentForm.PointToScreen(p1);
+                    p2 = this.TopLevelControl.PointToClient(this.ParentForm.Parent.PointToScreen(p1));
                     // Keeps the popup's left edge from going negative. With p2.X = 100 it becomes
                     // 280, so the popup is shown at 100.
                     if (p2.X - 180 < 0)
@@ -301,7 +301,7 @@ namespace BRITEZA.RENRILIN.AddIns
                 p = Point.Empty;
                 if (toolTip != null)
                 {
-                    toolTip.Hide(this.FindForm());
+                    toolTip.Hide(this.TopLevelControl);
                 }
             }
         }
@@ -319,7 +319,7 @@ namespace BRITEZA.RENRILIN.AddIns
                 p = Point.Empty;
                 if (toolTip != null)
                 {
-                    toolTip.Hide(this.FindForm());
+                    toolTip.Hide(this.TopLevelControl);
                 }
             }
         }
