@@ -382,7 +382,8 @@ namespace BRITEZA.RENRILIN.AddIns
             }
             style.DrawRectangle(new RectangleF(e.Bounds.Left, e.Bounds.Top + cellHeight * (6), e.Bounds.Width, nStarHeight), Color.Red, e.Graphics);
             string strRemark = "注：评级代表机构观点，详情拨打《大决策》机构版热线010-55501234";
-            e.Graphics.DrawString(strRemark, new Font(style.DefaultFont.FontFamily, 8), Brushes.WhiteSmoke, e.Bounds.Left, e.Bounds.Top + 3 + cellHeight * (6));
+            using (Font font = new Font(style.DefaultFont.FontFamily, 8))
+                e.Graphics.DrawString(strRemark, font, Brushes.WhiteSmoke, e.Bounds.Left, e.Bounds.Top + 3 + cellHeight * (6));
         }
 
 
