@@ -228,14 +228,19 @@ namespace BRITEZA.RENRILIN.AddIns
             // Instrument types other than Stock, SzStockIndex and BKIndex leave it null and get an
             // empty table.
             dtStar=null;
+            StockCode code = this.StockCode;
+            DataTable table = null;
             Utilities.ExecuteAsync(
                 new Utilities.Action(()=>{
-                    StockData stock = StockDA.Get(this.StockCode);
+                    StockData stock = StockDA.Get(code);
                     if (stock != null && (stock.Get<StockInfo>().InstrumentType == InstrumentType.Stock || stock.Get<StockInfo>().InstrumentType == InstrumentType.SzStockIndex || stock.Get<StockInfo>().InstrumentType==InstrumentType.BKIndex))
-                    dtStar = remoting.RENRILINFactory.GetInitialStaticInfo().GetGradeDestribute(this.StockCode.StockId);
+                    table = remoting.RENRILINFactory.GetInitialStaticInfo().GetGradeDestribute(code.StockId);
 
                 })
                 , new Utilities.Action(()=>{
+                    // A fetch that ends after the stock has changed again is dropped.
+                    if (this.StockCode.Equals(code))
+                        dtStar = table;
                     DrawStar();
                 })
                 ,(ex)=>{
