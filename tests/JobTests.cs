@@ -50,11 +50,13 @@ public class JobTests
     [Fact]
     public void AFutureShowsTheSnapshotOfTheBinaryReplyWithItsFirstLevelOnly()
     {
-        using (Board board = new Board())
+        using (Board board = new Board("CFFEX IF2612 FutureSnapShot LastPrice=3912.4 TotalVolume=3000 TotalValue=3519000000 Offers=3912.6x15000,3912.8x7 Bids=3912.2x25000"))
         {
             board.SetStock(ExchangeType.CFFEX, "IF2612");
             Assert.True(board.WaitFor(() => board.ValueOf("均价") == "3910.00"));
             Assert.Equal("3912.60", board.ValueOf("卖一"));
+            Assert.Equal("1.5万", board.ValueOf("卖一", 2));
+            Assert.Equal("2.5万", board.ValueOf("买一", 2));
             Assert.Equal("-", board.ValueOf("卖二"));
         }
     }

@@ -10,13 +10,14 @@ public class RuleTests
     public void QuantitiesStepTo万And亿WithTheTotalsStrictAndTheLevelsAndSharesInclusive()
     {
         using (Board board = new Board(
-            "XSHG 600000 SnapShot LastPx=10 TotalOfferQty=10000 TotalBidQty=250000000 Offers=10.13x25000 Bids=10.12x100000000\n" +
+            "XSHG 600000 SnapShot LastPx=10 TotalOfferQty=10000 TotalBidQty=250000000 Offers=10.13x25000 Bids=10.12x100000000,10.11x15000\n" +
             "XSHG 600000 FinancialInfo OutStandingShares=10000 PublicFloatShareQty=100000000"))
         {
             Assert.True(board.WaitFor(() => board.ValueOf("总委卖", 2) == "10000"));
             Assert.Equal("2.5亿", board.ValueOf("总委买", 2));
             Assert.Equal("2.5万", board.ValueOf("卖一", 2));
             Assert.Equal("10000.0万", board.ValueOf("买一", 2));
+            Assert.Equal("1.5万", board.ValueOf("买二", 2));
             Assert.Equal("1.0万", board.ValueOf("股本"));
             Assert.Equal("1.0亿", board.ValueOf("流通"));
         }
