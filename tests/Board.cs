@@ -42,7 +42,7 @@ XSHG 600000 Grade 31 2 1 0 0 0
 XSHG 000001 StockInfo Symbol=Index InstrumentType=INDEX IsIndex=true IsTopIndex=true PrevClosePx=3050
 XSHG 000001 IndexData CloseIndex=3080.5 HighIndex=3085.2 LowIndex=3041.7
 CFFEX IF2612 StockInfo Symbol=Future PrevClosePx=3900
-CFFEX IF2612 FutureSnapShot LastPrice=3912.4 TotalVolume=3000 TotalValue=3519000000 Offers=3912.6x5,3912.8x7 Bids=3912.2x9
+CFFEX IF2612 FutureSnapShot LastPrice=3912.4 TotalVolume=3000 TotalValue=3519000000 Offers=3912.6x15000,3912.8x7 Bids=3912.2x25000
 ";
     public readonly string Path = System.IO.Path.GetTempFileName();
     public readonly RecordingStyle Style = new RecordingStyle();

@@ -50,7 +50,7 @@ public class JobTests
     [Fact]
     public void AFutureShowsTheSnapshotOfTheBinaryReplyWithItsFirstLevelOnly()
     {
-        using (Board board = new Board("CFFEX IF2612 FutureSnapShot LastPrice=3912.4 TotalVolume=3000 TotalValue=3519000000 Offers=3912.6x15000,3912.8x7 Bids=3912.2x25000"))
+        using (Board board = new Board())
         {
             board.SetStock(ExchangeType.CFFEX, "IF2612");
             Assert.True(board.WaitFor(() => board.ValueOf("均价") == "3910.00"));
