@@ -433,12 +433,12 @@ namespace BRITEZA.RENRILIN.AddIns
                         }
                         else
                         {
-                            data = ss.Offers[i].IsEmpty ? "-" : string.Format("{0:F1}万", ss.Offers[i].Size / 10000f);
+                            data = ss.Offers[i].IsEmpty ? "-" : string.Format("{0:F1}万", ss.Offers[i].Size / UnitAmend.TEN_THOUSAND);
                         }
                     }
                     else
                     {
-                        data = ss.Offers[i].IsEmpty ? "-" : string.Format("{0:F1}亿", ss.Offers[i].Size / 100000000f);
+                        data = ss.Offers[i].IsEmpty ? "-" : string.Format("{0:F1}亿", ss.Offers[i].Size / UnitAmend.HUNDRED_MILLION);
                     }
                     style.DrawString(data, style.VolumeColor, rc2, StringAlignment.Far, style.DefaultNumberFont, g);
 
@@ -550,12 +550,12 @@ namespace BRITEZA.RENRILIN.AddIns
                     }
                     else
                     {
-                        data = ss.Bids[i].IsEmpty ? "-" : string.Format("{0:F1}万", ss.Bids[i].Size / 10000f);
+                        data = ss.Bids[i].IsEmpty ? "-" : string.Format("{0:F1}万", ss.Bids[i].Size / UnitAmend.TEN_THOUSAND);
                     }
                 }
                 else
                 {
-                    data = ss.Bids[i].IsEmpty ? "-" : string.Format("{0:F1}亿", ss.Bids[i].Size / 100000000f);
+                    data = ss.Bids[i].IsEmpty ? "-" : string.Format("{0:F1}亿", ss.Bids[i].Size / UnitAmend.HUNDRED_MILLION);
                 }
                 style.DrawString(data, style.VolumeColor, rc2, StringAlignment.Far, style.DefaultNumberFont, g);
 
@@ -865,12 +865,12 @@ namespace BRITEZA.RENRILIN.AddIns
                         }
                         else
                         {
-                            strData = ss.Offers[i].IsEmpty ? "-" : string.Format("{0:F1}万", ss.Offers[i].Size / 10000f);
+                            strData = ss.Offers[i].IsEmpty ? "-" : string.Format("{0:F1}万", ss.Offers[i].Size / UnitAmend.TEN_THOUSAND);
                         }
                     }
                     else
                     {
-                        strData = ss.Offers[i].IsEmpty ? "-" : string.Format("{0:F1}亿", ss.Offers[i].Size / 100000000f);
+                        strData = ss.Offers[i].IsEmpty ? "-" : string.Format("{0:F1}亿", ss.Offers[i].Size / UnitAmend.HUNDRED_MILLION);
                     }
                     style.DrawString(strData, style.VolumeColor, rc2, StringAlignment.Far, style.DefaultNumberFont, g);
                 }
@@ -909,12 +909,12 @@ namespace BRITEZA.RENRILIN.AddIns
                         }
                         else
                         {
-                            strData = ss.Bids[i].IsEmpty ? "-" : string.Format("{0:F1}万", ss.Bids[i].Size / 10000f);
+                            strData = ss.Bids[i].IsEmpty ? "-" : string.Format("{0:F1}万", ss.Bids[i].Size / UnitAmend.TEN_THOUSAND);
                         }
                     }
                     else
                     {
-                        strData = ss.Bids[i].IsEmpty ? "-" : string.Format("{0:F1}亿", ss.Bids[i].Size / 100000000f);
+                        strData = ss.Bids[i].IsEmpty ? "-" : string.Format("{0:F1}亿", ss.Bids[i].Size / UnitAmend.HUNDRED_MILLION);
                     }
                     style.DrawString(strData, style.VolumeColor, rc2, StringAlignment.Far, style.DefaultNumberFont, g);
                 }
