@@ -630,8 +630,8 @@ namespace BRITEZA.RENRILIN.AddIns
                     }
                 }
                 // The total bid quantity is drawn in the unshifted column to line up with the
-                // total offer row, then rc2 goes back to the shifted position. Line 564 undoes the
-                // shift for good.
+                // total offer row, then rc2 goes back to the shifted position. The rc2.X += 50
+                // before 现价 undoes the shift for good.
                 rc2.X += 50;
                 style.DrawString(data, style.OtherColor, rc2, StringAlignment.Far, style.DefaultNumberFont, g);
                 rc2.X -= 50;
@@ -834,8 +834,8 @@ namespace BRITEZA.RENRILIN.AddIns
             style.DrawString(strSymbol, UserDefineFactory.GetInstance().CheckStockCodeFromUserDefine(stockCode) ? style.OtherColor : style.VolumeColor, rc3, StringAlignment.Center, g);
             style.DrawHLine(rc3.Bottom + 1, new RectangleF(rc3.X, rc3.Y, rc3.Width, rc3.Height), style.ForeColor, g);
 
-            // The level sizes are shifted 50 left for the book, and line 836 restores the column
-            // for the statistics.
+            // The level sizes are shifted 50 left for the book, and the rc2.X += 50 before 最新
+            // restores the column for the statistics.
             rc2.X -= 50;
             for (int i = 4; i >= 0; i--)
             {
