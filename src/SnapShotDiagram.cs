@@ -29,7 +29,7 @@ namespace BRITEZA.RENRILIN.AddIns
         SnapShot.OfferBid[] offer = new SnapShot.OfferBid[5];
         SnapShot.OfferBid[] bid = new SnapShot.OfferBid[5];
 
-        int n;
+        int depth;
         Icon ico;
         Icon icoa;
 
@@ -66,7 +66,7 @@ namespace BRITEZA.RENRILIN.AddIns
         #region
 
         public void Init(RectangleF bounds,
-            Style style, MarketInfo mi, StockData sd, int n)
+            Style style, MarketInfo mi, StockData sd, int depth)
         {
             this.style = style;
             this.mi = mi;
@@ -87,7 +87,7 @@ namespace BRITEZA.RENRILIN.AddIns
                 }
             }
 
-            this.n = n;
+            this.depth = depth;
             // Star bounds are cleared on every Init. They are set again only if Draw draws a
             // nonempty star string, so a previous instrument's hit area does not stay behind.
             this.starBounds = RectangleF.Empty;
@@ -375,10 +375,10 @@ namespace BRITEZA.RENRILIN.AddIns
             }
 
             {
-                // Offers are drawn from level n down to level 1, so the best offer sits just above
-                // the divider and the best bid just below it. n must not exceed the length of
-                // Symbols (10), or the level labels index out of range.
-                for (int i = n - 1; i >= 0; i--)
+                // Offers are drawn from level depth down to level 1, so the best offer sits just
+                // above the divider and the best bid just below it. depth must not exceed the
+                // length of Symbols (10), or the level labels index out of range.
+                for (int i = depth - 1; i >= 0; i--)
                 {
                     rc3.Y += rowHeight;
                     rc.Y += rowHeight;
@@ -387,7 +387,7 @@ namespace BRITEZA.RENRILIN.AddIns
 
                     style.DrawString("卖" + Symbols[i], style.TagColor, rc, g);
                     // A missing or short Offers array gives a "-" row rather than an exception.
-                    // The row space is still used, so the layout height depends only on n.
+                    // The row space is still used, so the layout height depends only on depth.
                     if (ss.Offers == null || ss.Offers.Length <= i)
                     {
                         style.DrawString("-", style.EqualColor, rc, StringAlignment.Far, g);
@@ -414,7 +414,7 @@ namespace BRITEZA.RENRILIN.AddIns
                                 rc2.X += 20;
                                 isOfferEqualWap = true;
                             }
-                            else if (!isOfferEqualWap && i == n -1 && ss.Offers[i].Price < ss.WeightedAvgOfferPrice)
+                            else if (!isOfferEqualWap && i == depth -1 && ss.Offers[i].Price < ss.WeightedAvgOfferPrice)
                             {
                                 rc2.X -= 20;
                                 style.DrawString("▲", style.FlagColor, rc1, StringAlignment.Near, style.DefaultNumberFont, g);
@@ -505,7 +505,7 @@ namespace BRITEZA.RENRILIN.AddIns
             // The flag is reset so a match on the offer side does not suppress the bid-side
             // marker.
             isOfferEqualWap = false;
-            for (int i = 0; i < n; i++)
+            for (int i = 0; i < depth; i++)
             {
                 rc3.Y += rowHeight;
                 rc.Y += rowHeight;
@@ -533,7 +533,7 @@ namespace BRITEZA.RENRILIN.AddIns
                             rc2.X += 20;
                             isOfferEqualWap = true;
                         }
-                        else if (!isOfferEqualWap && i == n -1 && ss.Bids[i].Price > ss.WeightedAvgBidPrice)
+                        else if (!isOfferEqualWap && i == depth -1 && ss.Bids[i].Price > ss.WeightedAvgBidPrice)
                         {
                             rc2.X -= 20;
                             style.DrawString("▼", style.FlagColor, rc1, StringAlignment.Near, style.DefaultNumberFont, g);
@@ -815,7 +815,7 @@ namespace BRITEZA.RENRILIN.AddIns
         {
             // With this set, only the first book level of a future is filled in. The other four
             // show "-".
-            bool needBug = true;
+            bool firstLevelOnly = true;
             // Futures always use 2 decimals, whatever StockInfo.Decimals says.
             int decimals = 2;
             float data = 0;
@@ -845,7 +845,7 @@ namespace BRITEZA.RENRILIN.AddIns
                 rc1.Y += rowHeight;
 
                 style.DrawString("卖" + Symbols[i], style.TagColor, rc, g);
-                if (ss.Offers == null || ss.Offers.Length <= i || needBug && i > 0)
+                if (ss.Offers == null || ss.Offers.Length <= i || firstLevelOnly && i > 0)
                 {
                     style.DrawString("-", style.EqualColor, rc, StringAlignment.Far, g);
                     style.DrawString("-", style.VolumeColor, rc2, StringAlignment.Far, g);
@@ -891,7 +891,7 @@ namespace BRITEZA.RENRILIN.AddIns
                 rc1.Y += rowHeight;
 
                 style.DrawString("买" + Symbols[i], style.TagColor, rc, g);
-                if (ss.Bids == null || ss.Bids.Length <= i || needBug && i > 0)
+                if (ss.Bids == null || ss.Bids.Length <= i || firstLevelOnly && i > 0)
                 {
                     style.DrawString("-", style.EqualColor, rc, StringAlignment.Far, g);
                     style.DrawString("-", style.VolumeColor, rc2, StringAlignment.Far, g);
