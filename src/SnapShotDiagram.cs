@@ -137,7 +137,7 @@ namespace BRITEZA.RENRILIN.AddIns
             string str = null;
             for (int i = 0; i < star; i++)
             {
-                str += "★☆"[0];
+                str += "★";
             }
             return str;
         }
@@ -832,7 +832,7 @@ namespace BRITEZA.RENRILIN.AddIns
 
             string strSymbol = sd.Get<StockInfo>().Symbol + " " + sd.Get<StockInfo>().StockId + " ";
             style.DrawString(strSymbol, UserDefineFactory.GetInstance().CheckStockCodeFromUserDefine(stockCode) ? style.OtherColor : style.VolumeColor, rc3, StringAlignment.Center, g);
-            style.DrawHLine(rc3.Bottom + 1, new RectangleF(rc3.X, rc3.Y, rc3.Width, rc3.Height), style.ForeColor, g);
+            style.DrawHLine(rc3.Bottom + 1, rc3, style.ForeColor, g);
 
             // The level sizes are shifted 50 left for the book, and the rc2.X += 50 before 最新
             // restores the column for the statistics.
