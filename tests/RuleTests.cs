@@ -3,7 +3,7 @@ using BRITEZA.RENRILIN.Entity;
 using BRITEZA.RENRILIN.Entity.Interface;
 using Xunit;
 
-/// <summary>The rules that the board's jobs rest on.</summary>
+/// <summary>The rules that the board's features rest on.</summary>
 public class RuleTests
 {
     [Fact]

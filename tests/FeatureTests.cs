@@ -8,8 +8,8 @@ using BRITEZA.RENRILIN.Entity;
 using BRITEZA.RENRILIN.Remoting;
 using Xunit;
 
-/// <summary>One test a job of the board, through the example's form.</summary>
-public class JobTests
+/// <summary>One test for each thing the board does, through the example's form.</summary>
+public class FeatureTests
 {
     [Fact]
     public void LoadingTheBoardDrawsTheDefaultStock()
